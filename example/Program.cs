@@ -41,8 +41,7 @@ public static class Program
         {
             new LaserLightComponent { OptionType = LaserLightOptionType.Setting, Geo = part, Axis = FVRPhysicalObject.Axis.Z, Values = new List<float> { 0f, 0.005f } }
         };
-        LaserLightStrobe strobe = laser.AddComponent<LaserLightStrobe>();
-        strobe.StrobeInterval = 0.1f;
+        laser.AddComponent<LaserLightStrobe>();
         LaserLightInteraction dial = laser.AddComponent<LaserLightInteraction>();
         dial.Controller = attachment;
         FVRViveHand hand = new FVRViveHand();
