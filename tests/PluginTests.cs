@@ -49,6 +49,7 @@ public class ReflexColorExcludeTests
         block.SetVector("_Color", new Vector4(1f, 0f, 0f, 1f));
         block.SetVector("_ReticlePosSize", new Vector4(0.1f, 0.2f, size, size));
         block.SetFloat("_ReticleIntensity", 0.3f);
+        block.SetFloat("_ThermalDisableAlphaBlend", 0f);
         this.lens.SetPropertyBlock(block);
         this.sight.SendMessage("Start");
         this.sight.SendMessage("LateUpdate");
@@ -63,6 +64,7 @@ public class ReflexColorExcludeTests
         Assert.Equal(new Vector4(0f, 0f, 0f, 0f), block.GetVector("_Color"));
         Assert.Equal(new Vector4(0.1f, 0.2f, 0.5f, 0.5f), block.GetVector("_ReticlePosSize"));
         Assert.Equal(0.8f, block.GetFloat("_ReticleIntensity"));
+        Assert.Equal(0f, block.GetFloat("_ThermalDisableAlphaBlend"));
         Assert.Equal(1f, block.GetFloat("_ReflexColorExcludeMarker"));
         Assert.Null(block.GetTexture("_MainTex"));
 

@@ -80,8 +80,10 @@ namespace FistVR
             }
 
             // Rebuild the block without the colour, so the material's own colour is shown.
+            // The controller's thermal flag is kept, as the position and size are.
+            float thermal = this.m_block.GetFloat(ThermalProp);
             this.m_block.Clear();
-            this.m_block.SetFloat(ThermalProp, 1f);
+            this.m_block.SetFloat(ThermalProp, thermal);
             this.m_block.SetVector(PosSizeProp, posSize);
 
             // Only the upper bound of ReticleIndex is checked before indexing.
