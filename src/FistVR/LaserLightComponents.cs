@@ -94,12 +94,12 @@ namespace FistVR
                     continue;
                 }
                 int state = this.Controller.GetIndexValueOfOption(component.OptionType);
-                float num;
+                float value;
                 if (component.UsesIncrementalValues)
                 {
                     // The value grows with the index: IncrementalValue 5 at index 3 gives 15. No
                     // range check is made on this path.
-                    num = component.IncrementalValue * state;
+                    value = component.IncrementalValue * state;
                 }
                 else
                 {
@@ -108,9 +108,9 @@ namespace FistVR
                     {
                         continue;
                     }
-                    num = component.Values[state];
+                    value = component.Values[state];
                 }
-                this.Controller.SetComponentState(component.Geo, num, component.Interp, component.Axis);
+                this.Controller.SetComponentState(component.Geo, value, component.Interp, component.Axis);
             }
         }
     }

@@ -60,18 +60,18 @@ namespace FistVR
             base.UpdateInteraction(hand);
             if (IsHeld)
             {
-                Vector3 vector = Vector3.ProjectOnPlane(m_hand.Input.FilteredRight, base.transform.up);
-                Vector3 v = Vector3.ProjectOnPlane(lastHandRight, base.transform.up);
+                Vector3 handRight = Vector3.ProjectOnPlane(m_hand.Input.FilteredRight, base.transform.up);
+                Vector3 previousRight = Vector3.ProjectOnPlane(lastHandRight, base.transform.up);
                 // Signed angle in degrees (57.29578 per radian) between the previous and current
                 // hand-right directions, measured around the dial's up axis.
-                float num = Mathf.Atan2(Vector3.Dot(base.transform.up, Vector3.Cross(vector, v)), Vector3.Dot(vector, v)) * 57.29578f;
+                float angle = Mathf.Atan2(Vector3.Dot(base.transform.up, Vector3.Cross(handRight, previousRight)), Vector3.Dot(handRight, previousRight)) * 57.29578f;
                 // A negative RotationMagnitudePerOption reverses the turn direction. Its absolute
                 // value is the step size.
                 if (RotationMagnitudePerOption < 0f)
                 {
-                    num = -num;
+                    angle = -angle;
                 }
-                m_curRot += num;
+                m_curRot += angle;
                 // At most one step is taken per frame and the rest carries over. With a 15° step,
                 // 40° gives one step now and leaves 25°, then one more next frame leaving 10°.
                 if (m_curRot > Mathf.Abs(RotationMagnitudePerOption))
@@ -92,20 +92,20 @@ namespace FistVR
                 else if (m_curRot < -Mathf.Abs(RotationMagnitudePerOption))
                 {
                     m_curRot += Mathf.Abs(RotationMagnitudePerOption);
-                    bool didChange2 = false;
+                    bool didChange = false;
                     if (GM.Options.ControlOptions.ScopeAutoMenuOpen == ControlOptions.ScopeDialAutoMenuOpen.Enabled)
                     {
                         Controller.OpenUIAndSetValue(OptionType);
                     }
-                    Controller.DecrementOptionValue(OptionType, ref didChange2);
-                    if (didChange2)
+                    Controller.DecrementOptionValue(OptionType, ref didChange);
+                    if (didChange)
                     {
                         SM.PlayCoreSound(FVRPooledAudioType.UIChirp, ManagerSingleton<SM>.Instance.AudioEvent_AttachmentClick_Minor, base.transform.position);
                         hand.Buzz(hand.Buzzer.Buzz_OnHoverInteractive);
                     }
                 }
                 // Each frame then measures only the turn made since the last one.
-                lastHandRight = vector;
+                lastHandRight = handRight;
             }
         }
 
