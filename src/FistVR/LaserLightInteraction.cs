@@ -62,9 +62,9 @@ namespace FistVR
             {
                 Vector3 handRight = Vector3.ProjectOnPlane(m_hand.Input.FilteredRight, base.transform.up);
                 Vector3 previousRight = Vector3.ProjectOnPlane(lastHandRight, base.transform.up);
-                // Signed angle in degrees (57.29578 per radian) between the previous and current
+                // Signed angle in degrees between the previous and current
                 // hand-right directions, measured around the dial's up axis.
-                float angle = Mathf.Atan2(Vector3.Dot(base.transform.up, Vector3.Cross(handRight, previousRight)), Vector3.Dot(handRight, previousRight)) * 57.29578f;
+                float angle = Mathf.Atan2(Vector3.Dot(base.transform.up, Vector3.Cross(handRight, previousRight)), Vector3.Dot(handRight, previousRight)) * Mathf.Rad2Deg;
                 // A negative RotationMagnitudePerOption reverses the turn direction. Its absolute
                 // value is the step size.
                 if (RotationMagnitudePerOption < 0f)
